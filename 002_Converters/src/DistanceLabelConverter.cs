@@ -19,7 +19,7 @@ public class DistanceLabelConverter : MonoBehaviour
         _cashedLabel = GetComponent<UILabel>();
         // Subscribed in Awake rather than OnEnable, so the label keeps following unit changes
         // while disabled.
-        YardsConverter.Instance.OnUnitsChanged += OnUnitsChanged;
+        UnitsConverter.Instance.OnUnitsChanged += OnUnitsChanged;
     }
 
     /// <summary>
@@ -37,7 +37,7 @@ public class DistanceLabelConverter : MonoBehaviour
     /// </summary>
     private void OnUnitsChanged()
     {
-        _cashedLabel.text = YardsConverter.Instance.GetUnits(_cashedLabel.text);
+        _cashedLabel.text = UnitsConverter.Instance.GetUnits(_cashedLabel.text);
     }
 
     /// <summary>
@@ -46,7 +46,7 @@ public class DistanceLabelConverter : MonoBehaviour
     private void OnDestroy()
     {
         // Pairs with the Awake subscription so the converter stops calling into a destroyed label.
-        YardsConverter.Instance.OnUnitsChanged -= OnUnitsChanged;
+        UnitsConverter.Instance.OnUnitsChanged -= OnUnitsChanged;
     }
 
     #endregion

@@ -14,6 +14,7 @@ public class WiFiTest : MonoBehaviour {
 
 	public void Connect() {
 		RIPEErrType retVal = RIPEErrType.RIPE_ERR_FAIL_UNKNOWN;
+		retVal = RIPEWrapper.JoinRouter(router.text, pass.text);
 	}
 
 	/// <summary>

@@ -1,0 +1,8 @@
+namespace Data
+{
+    public class User : DataEntry
+    {
+        public string FirstName { get; set; }
+        public string LastName { get; set; }
+    }
+}

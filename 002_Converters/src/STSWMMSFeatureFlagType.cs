@@ -1,0 +1,7 @@
+/// <summary>
+/// The features that membership grants.
+/// </summary>
+public enum STSWMMSFeatureFlagType
+{
+    Settings_GolferOrientation
+}
