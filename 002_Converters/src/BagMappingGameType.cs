@@ -20,7 +20,7 @@ public class BagMappingGameType : GameImprovementBehaviour, IBagMappingGameType
     public const string BestShotsSelectedKey = "BMBestShotsSelected";
     public const string IntendedGapKey = "BMIntendedGap";
     public const string GapToleranceKey = "BMGapTolerance";
-    public const string IsLeftyKey = "BMBestShotsSelected";
+    public const string IsLeftyKey = "BMIsLefty";
     private const string IntendedGapDataKey = "IntendedGap";
     private const string GapToleranceDataKey = "GapTolerance";
 

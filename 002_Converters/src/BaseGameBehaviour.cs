@@ -134,6 +134,7 @@ public abstract class BaseGameBehaviour
     public virtual void ResetGame()
     {
         ClearAllBalls();
+        CSimulationManager.instance.ResetScene();
         ResetGameOver();
         isReplay = false;
         IsPlayAgain = false;

@@ -93,6 +93,10 @@ public class CGameManager : MonoBehaviour
         if (game != _game)
             return;
 
+        // A new or repeat game chosen in the exit panel during play ends this one at once.
+        if ((game.IsPlayAgain || game.IsNewGame) && _phase != PHASE.WAIT_FOR_START)
+            _phase = PHASE.GAME_OVER;
+
         switch (_phase)
         {
             case PHASE.WAIT_FOR_START:

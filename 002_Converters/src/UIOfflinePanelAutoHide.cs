@@ -20,12 +20,6 @@ public class UIOfflinePanelAutoHide : MonoBehaviour
         Instance = this;
     }
 
-    void OnDestroy()
-    {
-        if (Instance == this)
-            Instance = null;
-    }
-
     public void AddAutoHideTriggerPanel(GameObject panel)
     {
         if (!_triggerPanels.Contains(panel))
