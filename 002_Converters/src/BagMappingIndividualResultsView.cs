@@ -129,8 +129,8 @@ public class BagMappingIndividualResultsView : MonoBehaviour
 
         //club name
         _clubNameLabel.text = _pointSetup.ClubName;
-        // Average distance is printed without unit conversion, unlike dispersion, offline and the
-        // gaps, which pass through GetDistance.
+        // Average distance and the gaps are printed without unit conversion, as the club's averages
+        // are already in the current units; dispersion and offline pass through GetDistance.
         _clubIcon.spriteName = Club.GetClubSpriteName(_pointSetup.ClubName);
 
         //avg distance
@@ -154,13 +154,13 @@ public class BagMappingIndividualResultsView : MonoBehaviour
 
         //gap to next club
         float gapToNextClub = isTotal ? _pointSetup.GAPTotalNextPoint : _pointSetup.GAPCarryNextPoint;
-        _gapToNextClubValue.text = UnitsConverter.Instance.GetDistance(gapToNextClub).ToString("F1");
+        _gapToNextClubValue.text = gapToNextClub.ToString("F1");
         _gapToNextClubUnits.text = shortUnits;
         _gapToNextClubImage.spriteName = GetGapImage(gapToNextClub);
 
         //gap to previous club
         float gapToPrevClub = isTotal ? _pointSetup.GAPTotalPrevPoint : _pointSetup.GAPCarryPrevPoint;
-        _gapToPrevClubValue.text = UnitsConverter.Instance.GetDistance(gapToPrevClub).ToString("F1");
+        _gapToPrevClubValue.text = gapToPrevClub.ToString("F1");
         _gapToPrevClubUnits.text = shortUnits;
         _gapToPrevClubImage.spriteName = GetGapImage(gapToPrevClub);
 

@@ -60,10 +60,11 @@ public class BagMappingTests
         Play.Wait(5f);
     }
 
-    /// <summary>Two clubs of one shot each, intended gap 10 ± 2, up to the results.</summary>
-    static void PlayTwoShots(string first, float firstCarry, float firstRoll, string second, float secondCarry, float secondRoll)
+    /// <summary>Two clubs of one shot each, intended gap 10 ± 2 in yards or metres, up to the results.</summary>
+    static void PlayTwoShots(string first, float firstCarry, float firstRoll, string second, float secondCarry, float secondRoll, bool isMetric = false)
     {
         FillSetup("1", "1", "10", "2", first, second);
+        UnitsConverter.Instance.SetMetric(isMetric);
         Start();
         Play.Shot(firstCarry, firstRoll);
         Play.Wait(5f);
@@ -211,6 +212,18 @@ public class BagMappingTests
         Assert.Equal(icon, Sprite(ClubPage + "_gapToNextClubImage"));
         Play.Click(Results + "_nextPointButton");
         Assert.Equal(icon, Sprite(ClubPage + "_gapToPrevClubImage"));
+    }
+
+    [Fact]
+    public void ClubPageGapsAreInTheCurrentUnits()
+    {
+        PlayTwoShots("7I", 150f, 0f, "8I", 138f, 0f, true);
+        Play.Click(Results + "_nextPointButton");
+        Play.Click(Results + "_nextPointButton");
+        Assert.Equal("126", Play.Label(ClubPage + "_avgDistanceValue"));
+        Assert.Equal("11.0", Play.Label(ClubPage + "_gapToNextClubValue"));
+        Assert.Equal("M", Play.Label(ClubPage + "_gapToNextClubUnits"));
+        UnitsConverter.Instance.SetMetric(false);
     }
 
     [Fact]
