@@ -27,7 +27,7 @@ public class BagMappingTests
     }
 
     /// <summary>A new bag mapping game with its setup screen filled in, not yet started.</summary>
-    static void FillSetup(string shots, string bestShots, string gap, string tolerance, params string[] clubs)
+    internal static void FillSetup(string shots, string bestShots, string gap, string tolerance, params string[] clubs)
     {
         Play.Start(CGameManager.GAME_RULES_TYPE.BagMapping);
         foreach (var club in clubs)
@@ -38,7 +38,7 @@ public class BagMappingTests
         UIHost.Type(Setup + "_gapToleranceInput", tolerance);
     }
 
-    static void Start()
+    internal static void Start()
     {
         Play.Click(Setup + "_startButton");
         Play.Frames(5);
