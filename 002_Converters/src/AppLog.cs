@@ -19,7 +19,7 @@ public static class AppLog
 
     private static void Write(string level, string message, bool writeToFile)
     {
-        string line = string.Format("{0:u} {1} {2}", DateTime.Now, level, message);
+        string line = string.Format("{0:yyyy-MM-dd HH:mm:ss} {1} {2}", DateTime.Now, level, message);
         if (!writeToFile)
         {
             Console.Error.WriteLine(line);

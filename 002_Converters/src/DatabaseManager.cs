@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -13,6 +14,7 @@ public static class DatabaseManager
     private static readonly JsonSerializerSettings Settings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto, Formatting = Formatting.Indented };
 
     private static Dictionary<string, SortedDictionary<int, DataEntry>> _tables;
+    private static readonly Dictionary<string, int> _lastIds = new Dictionary<string, int>();
     private static string _file;
 
     private static SortedDictionary<int, DataEntry> Table<T>()
@@ -21,6 +23,7 @@ public static class DatabaseManager
         if (file != _file)
         {
             _file = file;
+            _lastIds.Clear();
             _tables = File.Exists(file)
                 ? JsonConvert.DeserializeObject<Dictionary<string, SortedDictionary<int, DataEntry>>>(File.ReadAllText(file), Settings)
                 : new Dictionary<string, SortedDictionary<int, DataEntry>>();
@@ -59,10 +62,17 @@ public static class DatabaseManager
             Save();
     }
 
+    /// <summary>
+    /// An id that no record of the type had in this run: a deleted record's id is not given again.
+    /// </summary>
     public static int NextId<T>() where T : DataEntry
     {
         var table = Table<T>();
-        return table.Count == 0 ? 1 : table.Keys.Last() + 1;
+        int lastId;
+        _lastIds.TryGetValue(typeof(T).Name, out lastId);
+        lastId = Math.Max(lastId, table.Count == 0 ? 0 : table.Keys.Last()) + 1;
+        _lastIds[typeof(T).Name] = lastId;
+        return lastId;
     }
 
     private static void Save()

@@ -413,6 +413,10 @@ public abstract class GameImprovementBehaviour
 
     private void FinishGame()
     {
+        // A popup or result still waiting belongs to the game being left.
+        _delayedJobs.Clear();
+        _currentDelayedJob = null;
+
         // A completed game sends its remaining sub-activity and activity; a game left early with
         // an open activity has its activities closed and deleted instead.
         if (_isGameCompleted)

@@ -78,6 +78,27 @@ public class GameFlowTests
     }
 
     [Fact]
+    public void RepeatDuringPlayStartsOverFromTheFirstClubInTheSameActivity()
+    {
+        BagMappingTests.FillSetup("1", "1", "10", "2", "7I", "PW");
+        SignInService.SignIn("Ann", "Lee");
+        BagMappingTests.Start();
+        SendFlight(150f);
+        Play.Wait(9f);
+        Play.Click("_UI Root (2D)/PauseButton");
+        Play.Click("_UI Root (2D)/GameExitPanel/_repeatGameButton");
+        Play.Wait(6f);
+
+        Assert.DoesNotContain(UIHost.Show(), line => line.Contains("BagMappingNextClubPopup"));
+        Assert.Equal("CLUB 1 OF 2: 7I", Play.Label(Info + "_pointInfoLine"));
+        var activities = DatabaseManager.GetAll<Activity>();
+        var game = Assert.Single(activities, a => a.ParentId == 0);
+        Assert.NotEqual(game.Id, Assert.Single(activities, a => a.ParentId == game.Id).Id);
+        Assert.Empty(DatabaseManager.GetAll<Shot>());
+        Play.AssertNoErrors();
+    }
+
+    [Fact]
     public void WithoutSignInNothingIsStored()
     {
         BagMappingTests.FillSetup("1", "1", "10", "2", "7I", "PW");
