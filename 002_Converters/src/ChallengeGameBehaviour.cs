@@ -290,6 +290,8 @@ public abstract class ChallengeGameBehaviour : BaseGameBehaviour
 
         CGameScoreCard.instance.ResetLeaderboard();
         leaderboardUIManager.ResetUILaederboard();
+        // The next PrepareTee shows the pre-shot panel anew for the first turn.
+        UI_PreShot.instance.SetActive(false);
 
         ResetGameRound();
         ResetPlayerTurns();

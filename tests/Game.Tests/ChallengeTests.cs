@@ -135,6 +135,23 @@ public class ChallengeTests
         Play.AssertNoErrors();
     }
 
+    [Fact]
+    public void RepeatDuringPlayStartsAgainFromTheFirstTurn()
+    {
+        Play.Start(CGameManager.GAME_RULES_TYPE.LongDrive);
+        StartChallenge("Players", "2", "Rounds", "2");
+        Play.Shot(250f);
+        Assert.Equal("Player2", Play.Label(Root + "UI_PreShot/PlayerName"));
+
+        Play.Click(Root + "PauseButton");
+        Play.Click(ExitPanel + "_repeatGameButton");
+        Play.Frames(5);
+        Assert.Equal("Player1", Play.Label(Root + "UI_PreShot/PlayerName"));
+        Assert.Equal("ROUND 1 OF 2", Play.Label(Root + "UI_PreShot/_round"));
+        Assert.Equal("R1: -   R2: -", Play.Label(Root + "UI_PreShot/_scores"));
+        Play.AssertNoErrors();
+    }
+
     [Theory]
     [InlineData(CGameScoreCard.POINTS_TYPE.INCHES, "Player2", 1f, "Player1")]
     [InlineData(CGameScoreCard.POINTS_TYPE.YARDS, "Player1", 5f, "Player2")]
