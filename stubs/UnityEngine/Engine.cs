@@ -335,7 +335,7 @@ namespace UnityEngine
             {
                 foreach (var field in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
-                    if ((field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && !field.Attributes.HasFlag(FieldAttributes.NotSerialized) && !field.IsInitOnly)
+                    if ((field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && !field.IsInitOnly)
                         yield return field;
                 }
             }
