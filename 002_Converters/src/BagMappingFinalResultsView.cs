@@ -104,14 +104,26 @@ public abstract class BagMappingFinalResultsView : MonoBehaviour
     }
 
     /// <summary>A distance in yards as shown: in the current units, one decimal, with the units.</summary>
-    protected static string FormatYards(float yards)
+    public static string FormatYards(float yards)
     {
         return FormatDistance(UnitsConverter.Instance.GetDistance(yards));
     }
 
     /// <summary>A distance already in the current units, one decimal, with the units.</summary>
-    protected static string FormatDistance(float distance)
+    public static string FormatDistance(float distance)
     {
         return string.Format("{0:F1} {1}", distance, UnitsConverter.CurrentDistanceUnitsShort);
+    }
+
+    /// <summary>An offline distance in yards as its size and side, e.g. "0.3 YDS LEFT".</summary>
+    public static string FormatOffline(float offline)
+    {
+        return FormatYards(Mathf.Abs(offline)) + " " + BagMappingPointSetup.GetOfflineString(offline);
+    }
+
+    /// <summary>A gap between two clubs, e.g. "CLOSEST GAP: SW - PW 25.0 YDS".</summary>
+    public static string FormatGap(string caption, BagMappingGameData.ClubsGap gap)
+    {
+        return string.Format("{0}: {1} - {2} {3}", caption, gap.FirstClub, gap.SecondClub, FormatDistance(gap.GapDistance));
     }
 }

@@ -61,9 +61,4 @@ public class BagMappingSideFinalResultsView : BagMappingFinalResultsView
         _closestGapLabel.text = FormatGap("CLOSEST GAP", gameData.ClosestGap);
         _farthestGapLabel.text = FormatGap("FARTHEST GAP", gameData.FarthestGap);
     }
-
-    private static string FormatGap(string caption, BagMappingGameData.ClubsGap gap)
-    {
-        return string.Format("{0}: {1} - {2} {3}", caption, gap.FirstClub, gap.SecondClub, FormatDistance(gap.GapDistance));
-    }
 }

@@ -47,15 +47,14 @@ public class BagMappingTopFinalResultsView : BagMappingFinalResultsView
 
     protected override string GetClubRow(BagMappingPointSetup point, bool isTotal)
     {
-        return string.Format("{0}: DISPERSION {1}, OFFLINE {2} {3}", point.ClubName,
-            FormatYards(isTotal ? point.TotalDispersion : point.CarryDispersion),
-            FormatYards(Mathf.Abs(point.AvgOffline)), BagMappingPointSetup.GetOfflineString(point.AvgOffline));
+        return string.Format("{0}: DISPERSION {1}, OFFLINE {2}", point.ClubName,
+            FormatYards(isTotal ? point.TotalDispersion : point.CarryDispersion), FormatOffline(point.AvgOffline));
     }
 
     protected override void ShowFigures(BagMappingGameData gameData, bool isTotal)
     {
         _dispersionLabel.text = "AVG DISPERSION: " + FormatYards(isTotal ? gameData.AvgTotalDispersion : gameData.AvgCarryDispersion);
-        _offlineLabel.text = string.Format("AVG OFFLINE: {0} {1}", FormatYards(Mathf.Abs(gameData.AvgOffline)), BagMappingPointSetup.GetOfflineString(gameData.AvgOffline));
+        _offlineLabel.text = "AVG OFFLINE: " + FormatOffline(gameData.AvgOffline);
         _tendencyLabel.text = "SHOT SHAPE TENDENCY: " + gameData.AvgTendencyString;
         _sideAngleLabel.text = "SIDE ANGLE: " + gameData.AvgSideAngleString;
     }

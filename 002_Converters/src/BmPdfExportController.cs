@@ -34,12 +34,12 @@ public class BmPdfExportController
         document.Add(new Paragraph(gameData.GameStartTime.ToString("D").ToUpper()));
         document.Add(new Paragraph(string.Format("DISTANCES: {0}, IN {1}", isTotal ? "TOTAL" : "CARRY", UnitsConverter.CurrentDistanceUnitsShort)));
         AddGraph(document, graphs[0]);
-        document.Add(new Paragraph("AVG GAP: " + FormatDistance(isTotal ? gameData.AvgTotalGAP : gameData.AvgCarryGAP)));
-        document.Add(new Paragraph(FormatGap("CLOSEST GAP", gameData.ClosestGap)));
-        document.Add(new Paragraph(FormatGap("FARTHEST GAP", gameData.FarthestGap)));
+        document.Add(new Paragraph("AVG GAP: " + BagMappingFinalResultsView.FormatDistance(isTotal ? gameData.AvgTotalGAP : gameData.AvgCarryGAP)));
+        document.Add(new Paragraph(BagMappingFinalResultsView.FormatGap("CLOSEST GAP", gameData.ClosestGap)));
+        document.Add(new Paragraph(BagMappingFinalResultsView.FormatGap("FARTHEST GAP", gameData.FarthestGap)));
         AddGraph(document, graphs[1]);
-        document.Add(new Paragraph("AVG DISPERSION: " + FormatYards(isTotal ? gameData.AvgTotalDispersion : gameData.AvgCarryDispersion)));
-        document.Add(new Paragraph(string.Format("AVG OFFLINE: {0} {1}", FormatYards(Mathf.Abs(gameData.AvgOffline)), BagMappingPointSetup.GetOfflineString(gameData.AvgOffline))));
+        document.Add(new Paragraph("AVG DISPERSION: " + BagMappingFinalResultsView.FormatYards(isTotal ? gameData.AvgTotalDispersion : gameData.AvgCarryDispersion)));
+        document.Add(new Paragraph("AVG OFFLINE: " + BagMappingFinalResultsView.FormatOffline(gameData.AvgOffline)));
         document.Add(new Paragraph("SHOT SHAPE TENDENCY: " + gameData.AvgTendencyString));
         document.Add(new Paragraph("SIDE ANGLE: " + gameData.AvgSideAngleString));
         yield return null;
@@ -92,15 +92,15 @@ public class BmPdfExportController
         table.AddCell("AVG TOTAL");
         table.AddCell(string.Format("{0:F0} {1}", point.AvgTotal, UnitsConverter.CurrentDistanceUnitsShort));
         table.AddCell("DISPERSION");
-        table.AddCell(FormatYards(isTotal ? point.TotalDispersion : point.CarryDispersion));
+        table.AddCell(BagMappingFinalResultsView.FormatYards(isTotal ? point.TotalDispersion : point.CarryDispersion));
         table.AddCell("OFFLINE TENDENCY");
-        table.AddCell(FormatYards(Mathf.Abs(point.AvgOffline)) + " " + BagMappingPointSetup.GetOfflineString(point.AvgOffline));
+        table.AddCell(BagMappingFinalResultsView.FormatOffline(point.AvgOffline));
         table.AddCell("SHOT SHAPE TENDENCY");
         table.AddCell(point.TendencyString);
         table.AddCell("GAP TO NEXT CLUB");
-        table.AddCell(FormatDistance(isTotal ? point.GAPTotalNextPoint : point.GAPCarryNextPoint));
+        table.AddCell(BagMappingFinalResultsView.FormatDistance(isTotal ? point.GAPTotalNextPoint : point.GAPCarryNextPoint));
         table.AddCell("GAP TO PREVIOUS CLUB");
-        table.AddCell(FormatDistance(isTotal ? point.GAPTotalPrevPoint : point.GAPCarryPrevPoint));
+        table.AddCell(BagMappingFinalResultsView.FormatDistance(isTotal ? point.GAPTotalPrevPoint : point.GAPCarryPrevPoint));
         return table;
     }
 
@@ -129,21 +129,5 @@ public class BmPdfExportController
         table.AddCell(UnitsConverter.Instance.GetDistance(point.AvgOffline).ToString("F1"));
         table.AddCell(point.TendencyString);
         return table;
-    }
-
-    private static string FormatGap(string caption, BagMappingGameData.ClubsGap gap)
-    {
-        return string.Format("{0}: {1} - {2} {3}", caption, gap.FirstClub, gap.SecondClub, FormatDistance(gap.GapDistance));
-    }
-
-    private static string FormatYards(float yards)
-    {
-        return FormatDistance(UnitsConverter.Instance.GetDistance(yards));
-    }
-
-    /// <summary>A distance already in the current units, one decimal, with the units.</summary>
-    private static string FormatDistance(float distance)
-    {
-        return string.Format("{0:F1} {1}", distance, UnitsConverter.CurrentDistanceUnitsShort);
     }
 }
