@@ -186,9 +186,9 @@ public class BagMappingGameData
             _avgSideAngle += point.AvgSideAngle;
         }
         // n clubs have n - 1 neighbouring gaps. For example, 4 clubs give 3 gaps, so a gap sum of
-        // 30 averages to 10.
-        _avgCarryGAP /= _points.Count - 1;
-        _avgTotalGAP /= _points.Count - 1;
+        // 30 averages to 10. A single club has no gap, so its averages stay 0.
+        _avgCarryGAP /= Math.Max(_points.Count - 1, 1);
+        _avgTotalGAP /= Math.Max(_points.Count - 1, 1);
         // Dispersion, offline, tendency and side angle are per club, so they are divided by the
         // full count.
         _avgTotalDispersion /= _points.Count;

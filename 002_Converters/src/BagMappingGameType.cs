@@ -121,7 +121,7 @@ public class BagMappingGameType : GameImprovementBehaviour, IBagMappingGameType
     /// <summary>
     /// Records the carry position once, at the first frame the ball has landed. Later frames of the
     /// same shot keep that value, so carry and total can differ by the roll. The flag is cleared
-    /// only when a shot is added to a point.
+    /// when a shot is added to a point or a replay ends.
     /// </summary>
     public override bool WatchShot()
     {
@@ -162,6 +162,7 @@ public class BagMappingGameType : GameImprovementBehaviour, IBagMappingGameType
         // buttons come back.
         if(isReplay)
         {
+            _carryPosWasSaved = false;
             _pointInfoView.ShowButtons(true);
         }
         else

@@ -287,7 +287,8 @@ public class BagMappingPointSetup
     {
         _avgCarry = _avgTotal = _avgRoll = _totalFarthestDistance = _carryFarthestDistance
             = _avgOffline = _totalEllipseAYards = _carryEllipseAYards
-            = _totalEllipseBYards = _carryEllipseBYards = _totalEllipseAngle = _carryEllipseAngle = _avgSideSpin = _avgSideAngle = 0f;
+            = _totalEllipseBYards = _carryEllipseBYards = _totalEllipseAngle = _carryEllipseAngle = _avgSideSpin = _avgSideAngle
+            = _longestShotCarry = _longestShotTotal = _shortestShotCarry = _shortestShotTotal = 0f;
 
         _totalFarthestShotIndex1 = _totalFarthestShotIndex2 = _carryFarthestShotIndex1 = _carryFarthestShotIndex2 = 0;
         _tendencyString = string.Empty;

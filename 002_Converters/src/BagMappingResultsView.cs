@@ -248,7 +248,7 @@ public class BagMappingResultsView : MonoBehaviour
         _pointHeader.text = string.Format("BAG MAPPING: {0}", GameData.GameStartTime.ToString("D").ToUpper());
 
         _pointNumberLabel.text = string.Format("PAGE {0} OF {1}", _currentPage, maxPageNumber);
-        switch (_currentPage)
+        switch (IsGameCompleted ? _currentPage : _currentPage + 2)
         {
             case 1:
                 ShowSideFinalOverview();
@@ -283,9 +283,12 @@ public class BagMappingResultsView : MonoBehaviour
     private void ShowIndividualResults()
     {
         ShowHideTotalCarryToggles(false);
-        // Pages 1 and 2 are the overviews, so page 3 maps to pointIndex 1 and SortedPoints[0].
-        // pointIndex is passed on as a one-based position out of SortedPoints.Count.
-        var pointIndex = _currentPage - 2;
+        // Pages 1 and 2 are the overviews of a completed game, so page 3 maps to pointIndex 1 and
+        // SortedPoints[0]; an unfinished game has no overviews, so page 1 does.
+        // pointIndex is passed on as a one-based position out of SortedPoints.Count. The points are
+        // sorted here too, as an unfinished game shows no overview that sorts them first.
+        GameData.Calculate();
+        var pointIndex = IsGameCompleted ? _currentPage - 2 : _currentPage;
         _individualView.Init(SortedPoints[pointIndex - 1], pointIndex, SortedPoints.Count, GameData.IsTotalSelected,
           GameData.IntendedGap, GameData.GapTolerance);
         _sideFinalOverview.gameObject.SetActive(false);
@@ -297,8 +300,7 @@ public class BagMappingResultsView : MonoBehaviour
     {
         if (Points == null) return 0;
         // The two overview pages exist only once the game is completed. For an unfinished game the
-        // page count equals the point count, but UpdateView still renders pages 1 and 2 as
-        // overviews.
+        // page count equals the point count, one page per point.
         return IsGameCompleted ? Points.Count + 2 : Points.Count;
     }
 
@@ -319,7 +321,7 @@ public class BagMappingResultsView : MonoBehaviour
         // goes to the controller's exit popup instead.
         if (_controller == null || (_controller != null && !_controller.IsGameCompleted))
         {
-            ChangeVisibilityStatus(false);
+            Hide();
         }
         else
         {

@@ -435,6 +435,12 @@ public abstract class ChallengeGameBehaviour : BaseGameBehaviour
     /// </summary>
     protected void ResetPlayerTurns()
     {
+        // A replayed shot keeps the turn, as it uses no round.
+        if (isReplay)
+        {
+            return;
+        }
+
         prevPlayerTurn = iPlayerTurn;
         iPlayerTurn = 1;
     }

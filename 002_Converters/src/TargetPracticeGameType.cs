@@ -254,8 +254,8 @@ public class TargetPracticeGameType : ChallengeGameBehaviour
 		{
 			lateShotCutComplete = true;
 			// The zoomed view is used when the predicted resting point is closer to the pin than
-			// ring02_RadiusYards. Otherwise the wider 45-degree view is used.
-			if ((currentBall.GetTrajectory().GetRestingPosition() - pin.transform.position).magnitude < ring02_RadiusYards)
+			// ring02_RadiusYards, with metres turned into yards. Otherwise the wider 45-degree view is used.
+			if ((currentBall.GetTrajectory().GetRestingPosition() - pin.transform.position).magnitude * 1.09361f < ring02_RadiusYards)
 			{
 				golfCameraManager.SetCameraBehavior(CGolfCamera.CAMERA_BEHAVIOR.CAMERA_45_DEGREES_ZOOM);
 				golfCameraManager.LookAtTarget(true);

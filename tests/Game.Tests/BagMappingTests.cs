@@ -102,12 +102,24 @@ public class BagMappingTests
         Assert.Equal("SHOT 2 OF 2", Play.Label(Info + "_shotNumberLine"));
 
         Play.Shot(151f, 11f);
+        // The shot after a replay keeps its own carry spot, not the replay's.
+        Assert.Equal(151.0, Game.PointSetups[0].Shots[1].CarryBallPosition.y, 0.5);
         Play.Wait(5f);
         Assert.Equal("PW", Play.Label(Popup + "_clubNameLabel"));
         Play.Click(Popup + "_proceedButton");
         Play.Frames(5);
         Assert.Equal("CLUB 2 OF 2: PW", Play.Label(Info + "_pointInfoLine"));
         Assert.Equal("SHOT 1 OF 2", Play.Label(Info + "_shotNumberLine"));
+
+        // An unfinished game's results have one page a club and no overviews.
+        var results = BagMappingResultsView.Create();
+        results.Init(Game);
+        results.Show();
+        Play.Frames(1);
+        Assert.Equal("PAGE 1 OF 2", Play.Label(Results + "_pointNumberLabel"));
+        Play.Click(Results + "_nextPointButton");
+        Assert.Equal("CLUB 2 OF 2 : 7I", Play.Label(ClubPage + "_pointInfoLabel"));
+        results.OnCloseButtonClicked();
 
         UIHost.Find(Root + "BagMappingHudView").SendMessage("SetupClicked");
         Assert.True(UIHost.Find(SetupView).activeSelf);
@@ -182,6 +194,16 @@ public class BagMappingTests
         Assert.Contains("162", lines);
         Assert.Equal(2, reader.GetPageN(1).GetAsDict(PdfName.Resources).GetAsDict(PdfName.Xobject).Keys.Count);
         Play.AssertNoErrors();
+    }
+
+    [Fact]
+    public void OneClubHasNoGapToAverage()
+    {
+        var point = new BagMappingPointSetup("7I");
+        point.AddShot(new BagMappingShotData(new TFlightData { carry = 150f, roll = 10f }, new Vector2(0f, 160f), new Vector2(0f, 150f)));
+        var gameData = new BagMappingGameData(new[] { point }, 10f, 2f, System.DateTime.Now);
+        Assert.Equal(0f, gameData.AvgCarryGAP);
+        Assert.Equal(0f, gameData.AvgTotalGAP);
     }
 
     [Fact]
