@@ -41,7 +41,7 @@ public class BagMappingGameData
 
     public DateTime GameStartTime { get; private set; }
     public IList<BagMappingPointSetup> Points => _points;
-    public IList<BagMappingPointSetup> SortedPoints => _sortedPoints;
+    public IList<BagMappingPointSetup> SortedPoints { get { CheckCalculated(); return _sortedPoints; } }
     public float IntendedGap { get; }
     public float GapTolerance { get; }
 

@@ -285,9 +285,7 @@ public class BagMappingResultsView : MonoBehaviour
         ShowHideTotalCarryToggles(false);
         // Pages 1 and 2 are the overviews of a completed game, so page 3 maps to pointIndex 1 and
         // SortedPoints[0]; an unfinished game has no overviews, so page 1 does.
-        // pointIndex is passed on as a one-based position out of SortedPoints.Count. The points are
-        // sorted here too, as an unfinished game shows no overview that sorts them first.
-        GameData.Calculate();
+        // pointIndex is passed on as a one-based position out of SortedPoints.Count.
         var pointIndex = IsGameCompleted ? _currentPage - 2 : _currentPage;
         _individualView.Init(SortedPoints[pointIndex - 1], pointIndex, SortedPoints.Count, GameData.IsTotalSelected,
           GameData.IntendedGap, GameData.GapTolerance);
